@@ -1,0 +1,1 @@
+<%@ Application Inherits="OBSATRO.MvcApplication" Language="C#" %>
