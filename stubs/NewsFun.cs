@@ -40,7 +40,7 @@ namespace DC.ApiData.datacenter
                 {
                     return true;
                 }
-                var value = Convert.ToString(field.GetValue(n, null)) ?? "";
+                var value = Convert.ToString(field.GetValue(n, null));
                 var wanted = Convert.ToString(c.Value);
                 if (wanted.Length > 1 && wanted.StartsWith("%") && wanted.EndsWith("%"))
                 {
