@@ -81,7 +81,7 @@ public class cms
             newspage.totalcount = data.TotalCount;
             var nid = t;
             newspage.t = nid;
-            var mytypemodel = get_mytype();
+            var mytypemodel = get_mytype(nid);
             if (mytypemodel != null)
             {
                 newspage.sname = mytypemodel.Name ?? "";
@@ -103,7 +103,7 @@ public class cms
                     label = x.Label,
                     istop = x.IsTop,
                     htmlcontent = x.HtmlContent,
-                    imgs = getimgs(x.Model.TrimEnd(',').Split(',').ToList()),
+                    imgs = getimgs((x.Model ?? "").TrimEnd(',').Split(',').ToList()),
                     img = string.IsNullOrEmpty(x.Model) ? "" : "http://" + ImgUrl + "/" + x.Model.Split(',')[0],
                     attr = JsonHelper.DeserializeObject<newdic<string, string>>(x.Attr)
                 });
@@ -140,9 +140,13 @@ public class cms
     /// </summary>
     public static NewsPage siblingslist(int id, int t, int count = 1)
     {
-        // Lists the parent type's articles, dropping the current one. A missing type makes Parent
-        // throw.
-        var t1 = get_mytype(t).Parent;
+        // Lists the parent type's articles, dropping the current one. A missing type lists none.
+        var mytype = get_mytype(t);
+        if (mytype == null)
+        {
+            return new NewsPage() { list = new List<WebSite_NewsSimplyInfo>() };
+        }
+        var t1 = mytype.Parent;
         var data = list(t1, count);
         data.list = data.list.Where(e => e.id != id).ToList();
         return data;
@@ -179,7 +183,7 @@ public class cms
                 label = ap.Label,
                 istop = ap.IsTop,
                 htmlcontent = ap.HtmlContent,
-                imgs = getimgs(ap.Model.TrimEnd(',').Split(',').ToList()),
+                imgs = getimgs((ap.Model ?? "").TrimEnd(',').Split(',').ToList()),
                 img = string.IsNullOrEmpty(ap.Model) ? "" : "http://" + ImgUrl + "/" + ap.Model.Split(',')[0],
                 attr = JsonHelper.DeserializeObject<newdic<string, string>>(ap.Attr),
             };
@@ -213,7 +217,7 @@ public class cms
         var ap = returncode.data as DC.ApiData.appcenter.NewsPageApi;
         // A single page is the first article of type t; detail(0) yields an empty item, or a
         // sample in development mode.
-        if (ap.PageList.Count > 0)
+        if (ap != null && ap.PageList.Count > 0)
         {
             return detail(ap.PageList.First().Id);
         }
@@ -276,7 +280,12 @@ public class cms
     /// <param name="path">当前路径前缀</param>
     public static List<WebSite_MyType> sametypelist(int t, string path = "")
     {
-        var t1 = get_mytype(t).Parent;
+        var mytype = get_mytype(t);
+        if (mytype == null)
+        {
+            return new List<WebSite_MyType>();
+        }
+        var t1 = mytype.Parent;
         return typelist(int.Parse(t1.ToString()), path);
     }
     /// <summary>

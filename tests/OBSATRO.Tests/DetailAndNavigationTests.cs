@@ -29,6 +29,7 @@ namespace OBSATRO.Tests
             Assert.Contains("<a href=\"#\">没有了</a> <a href=\"/detail/12\">Beta twelve</a>", first);
 
             Assert.Contains("<a href=\"/detail/12\">Beta twelve</a> <a href=\"/detail/14\">Beta fourteen</a>", site.Get("/detail/13").Item2);
+            Assert.Contains("<h1>Headline</h1>", site.Get("/detail/1").Item2);
         }
 
         [Fact]
