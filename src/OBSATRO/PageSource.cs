@@ -98,7 +98,7 @@ namespace OBSATRO
                 // A pageSize of 0 gives a double division by zero, and the cast result is not a
                 // usable page count; callers must set a positive size. With 0 results the count is
                 // forced to 1, so an empty list still has one page.
-                int pageCount = (int)Math.Ceiling((double)resultCount / (double)pageSize);
+                int pageCount = (int)Math.Ceiling((double)resultCount / pageSize);
                 return pageCount == 0 ? 1 : pageCount;
             }
         }
@@ -125,7 +125,7 @@ namespace OBSATRO
         {
             get
             {
-                int fragmentCount = (int)Math.Ceiling((double)PageResultCount / (double)FragmentSize);
+                int fragmentCount = (int)Math.Ceiling((double)PageResultCount / FragmentSize);
                 return fragmentCount == 0 ? 1 : fragmentCount;
             }
         }
@@ -230,31 +230,31 @@ namespace OBSATRO
         /// </summary>
         private string GetPageBar()
         {
-            System.Text.StringBuilder haitun = new System.Text.StringBuilder();
+            System.Text.StringBuilder html = new System.Text.StringBuilder();
             if (_pagebarstyle == PageBarStyle.simplePageBar)
             {
-                haitun.Append("<div class=\"page\">");
-                haitun.Append(string.Format("<span class=\"l ml30\"><a href=\"{0}\">上一页</a></span>",
+                html.Append("<div class=\"page\">");
+                html.Append(string.Format("<span class=\"l ml30\"><a href=\"{0}\">上一页</a></span>",
                     HttpUtility.HtmlAttributeEncode(GetPageUrl(PageIndex - 1))));
-                haitun.Append(
+                html.Append(
                     string.Format("<span class=\"r mr30\"><a href=\"{0}\">下一页</a></span>",
                         HttpUtility.HtmlAttributeEncode(GetPageUrl(PageIndex + 1))));
-                haitun.Append("</div>");
+                html.Append("</div>");
             }
             else
             {
-                haitun.Append("<div class=\"pageList\">");
+                html.Append("<div class=\"pageList\">");
                 // Order matters: SetEndPage reads the startPage that SetStartPage has just set.
                 SetStartPage();
                 SetEndPage();
-                haitun.Append(
+                html.Append(
                     string.Format("<a href=\"{0}\" class=\"lastPage\" >上一页</a>",
                         HttpUtility.HtmlAttributeEncode(GetPageUrl(PageIndex - 1))));
                 for (int i = startPage; i <= endPage; i++)
                 {
                     if (i == PageIndex)
                     {
-                        haitun.Append(
+                        html.Append(
                            string.Format("<span href=\"{0}\" class=\"{1}\">{2}</span>",
                                i == PageIndex ? "javascript:;" : HttpUtility.HtmlAttributeEncode(GetPageUrl(i)),
                                i == PageIndex ? "current" : "",
@@ -262,7 +262,7 @@ namespace OBSATRO
                     }
                     else
                     {
-                        haitun.Append(
+                        html.Append(
                             string.Format("<a href=\"{0}\" class=\"{1}\">{2}</a>",
                                 i == PageIndex ? "javascript:;" : HttpUtility.HtmlAttributeEncode(GetPageUrl(i)),
                                 i == PageIndex ? "current" : "",
@@ -270,12 +270,12 @@ namespace OBSATRO
                     }
 
                 }
-                haitun.Append(
+                html.Append(
                     string.Format("<a href=\"{0}\" class=\"lastPage\">下一页</a>",
                         HttpUtility.HtmlAttributeEncode(GetPageUrl(PageIndex + 1))));
-                haitun.Append("</div>");
+                html.Append("</div>");
             }
-            return haitun.ToString();
+            return html.ToString();
         }
         private void SetStartPage()
         {
@@ -409,7 +409,7 @@ namespace OBSATRO
                             if (path.Contains("?"))
                             {
                                 var pathData = path.TrimStart('/').TrimEnd('/').Split('?');
-                                if (pathData[0].Split('/').Length - 1 >= tmptIndex && pathData[0].Split('/')[tmptIndex].ToString() == t.ToString())
+                                if (pathData[0].Split('/').Length - 1 >= tmptIndex && pathData[0].Split('/')[tmptIndex] == t.ToString())
                                 {
                                     path = "/" + pathData[0] + "/" + pageIndex + "?" + pathData[1];
                                 }
@@ -421,7 +421,7 @@ namespace OBSATRO
                             else
                             {
                                 var pathData = path.TrimStart('/').TrimEnd('/').Split('/');
-                                if (pathData.Length - 1 >= tmptIndex && pathData[tmptIndex].ToString() == t.ToString())
+                                if (pathData.Length - 1 >= tmptIndex && pathData[tmptIndex] == t.ToString())
                                 {
                                     path = path + "/" + pageIndex;
                                 }
