@@ -79,9 +79,8 @@ public class cms
             pagesource.ResultCount = data.TotalCount;
             newspage.pagebar = pagesource.PageBar;
             newspage.totalcount = data.TotalCount;
-            var nid = t;
-            newspage.t = nid;
-            var mytypemodel = get_mytype(nid);
+            newspage.t = t;
+            var mytypemodel = get_mytype(t);
             if (mytypemodel != null)
             {
                 newspage.sname = mytypemodel.Name ?? "";
@@ -146,8 +145,7 @@ public class cms
         {
             return new NewsPage() { list = new List<WebSite_NewsSimplyInfo>() };
         }
-        var t1 = mytype.Parent;
-        var data = list(t1, count);
+        var data = list(mytype.Parent, count);
         data.list = data.list.Where(e => e.id != id).ToList();
         return data;
     }
@@ -285,8 +283,7 @@ public class cms
         {
             return new List<WebSite_MyType>();
         }
-        var t1 = mytype.Parent;
-        return typelist(int.Parse(t1.ToString()), path);
+        return typelist(mytype.Parent, path);
     }
     /// <summary>
     /// 上一条信息下一条信息
@@ -465,7 +462,6 @@ public class cms
         doc.XmlResolver = null;
         doc.Load(vpath);
         XmlNodeList nodeList = doc.SelectNodes("//item");
-        Dictionary<string, urlmodel> tlist = new Dictionary<string, urlmodel>();
         foreach (XmlNode n in nodeList)
         {
             var data = n.Attributes["data"] == null ? "" : n.Attributes["data"].Value;
@@ -478,7 +474,7 @@ public class cms
                 var r = datalist.Where(e => e.StartsWith("t:")).FirstOrDefault();
                 if (r == "t:" + t)
                 {
-                    return url = "/" + url.Replace("{t}", t.ToString()).Replace("{p}", "1");
+                    return "/" + url.Replace("{t}", t.ToString()).Replace("{p}", "1");
                 }
             }
         }
@@ -489,5 +485,5 @@ public class cms
     /// </summary>
     public static int UserId = int.Parse(ConfigurationManager.AppSettings["UserId"]);
     public static string ImgUrl = ConfigurationManager.AppSettings["ImgUrl"].ToString();
-    public static bool IsDev = ConfigurationManager.AppSettings["Dev"].ToString() == "1" ? true : false;
+    public static bool IsDev = ConfigurationManager.AppSettings["Dev"].ToString() == "1";
 }
